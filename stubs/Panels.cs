@@ -140,12 +140,12 @@ namespace Agilent.SA.Application
         protected internal virtual void InitializePanel()
         {
             // A derived panel may hide ResourceMgr; the most derived one is used.
-            Type type = GetType();
-            while (type.GetProperty("ResourceMgr", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) == null)
+            PropertyInfo resourceMgr = null;
+            for (Type type = GetType(); resourceMgr == null; type = type.BaseType)
             {
-                type = type.BaseType;
+                resourceMgr = type.GetProperty("ResourceMgr", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
             }
-            ResourceManager res = (ResourceManager)type.GetProperty("ResourceMgr", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).GetValue(this);
+            ResourceManager res = (ResourceManager)resourceMgr.GetValue(this);
             Title = ResString(res, GetType().Name + "_Title");
             foreach (FieldInfo field in GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => typeof(ISoftKeyInfo).IsAssignableFrom(f.FieldType)))
             {

@@ -88,21 +88,26 @@ namespace HostExample
             Console.WriteLine("[{0}]", panel.Title);
             foreach (SoftKey key in panel.Keys)
             {
-                IEnumParameter param = key == null ? null : key.Param as IEnumParameter;
-                string text = key == null ? "-- page break --" : (key.Name + ": " + key.LabelText1 + " " + key.LabelText2).Trim();
-                if (key != null && key.Readback1 != null)
+                if (key == null)
+                {
+                    Console.WriteLine("  -- page break --");
+                    continue;
+                }
+                IEnumParameter param = key.Param as IEnumParameter;
+                string text = (key.Name + ": " + key.LabelText1 + " " + key.LabelText2).Trim();
+                if (key.Readback1 != null)
                 {
                     text += " [" + key.Readback1 + "]";
                 }
-                if (key != null && key.Items.Count > 0)
+                if (key.Items.Count > 0)
                 {
                     text += " = " + string.Join(" | ", key.Items.Select(i => (param != null && i.Key.Equals(param.Value) ? "*" : "") + i.Value));
                 }
-                if (key != null && key.Value != null && key.Value.Equals(param.Value))
+                if (key.Value != null && key.Value.Equals(param.Value))
                 {
                     text += " *";
                 }
-                Console.WriteLine("  {0}{1}", text, key != null && !key.Visible ? " (hidden)" : "");
+                Console.WriteLine("  {0}{1}", text, key.Visible ? "" : " (hidden)");
             }
         }
     }
