@@ -123,15 +123,12 @@ namespace Agilent.SA.Wimax
                 // disposed, so none keeps a reference to this view.
                 if (Application != null && Application.Measurements != null)
                 {
-                    if (Application != null && Application.Measurements != null)
+                    foreach (KeyValuePair<String, IMeasurement> kvp in Application.Measurements)
                     {
-                        foreach (KeyValuePair<String, IMeasurement> kvp in Application.Measurements)
+                        VsaMeasurementBase meas = kvp.Value as VsaMeasurementBase;
+                        if (meas != null)
                         {
-                            VsaMeasurementBase meas = kvp.Value as VsaMeasurementBase;
-                            if (meas != null)
-                            {
-                                meas.DisconnectDisplay();
-                            }
+                            meas.DisconnectDisplay();
                         }
                     }
                 }
