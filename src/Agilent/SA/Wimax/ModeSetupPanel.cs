@@ -13,7 +13,6 @@ namespace Agilent.SA.Wimax
     using Agilent.SA.Utils;
     using Keysight.SA.Data;
     using System;
-    using System.Windows.Forms;
 
     /// <summary>
     /// Soft-key panel for the fixed equalizer: an Off/Normal/Inverted mode selector and a branch to
@@ -211,7 +210,6 @@ namespace Agilent.SA.Wimax
                 _IFPathSelection_Btn.Position = 2;
                 _IFPathSelection_Btn.KeyState = SoftKeyStates.Normal;
                 _IFPathSelection_Btn.Name = "_IFPathSelection_Btn";
-                // "IFPathModeAuto" must match the key read in UpdateIFPathMode.
                 _IFPathSelection_Btn.SelectedBooleanParameter = _dataDictionary.SafeGet<IBooleanParameter>("IFPathModeAuto");
                 _IFPathSelection_Btn.ButtonStyle = (Enum)BranchStyle.AutoOneOfN;
                 _IFPathSelection_Btn.Visible = true;
@@ -243,18 +241,14 @@ namespace Agilent.SA.Wimax
 
         private void OnIFPathModeChanged(object sender, EventArgs e)
         {
-            MethodInvoker updateAction = () => this.UpdateIFPathMode();
             // ValueChanged may fire off the UI thread, so the readback update is marshalled to the
             // soft panel's thread.
-            this.SoftPanel.SafeBeginInvoke(updateAction);
+            this.SoftPanel.SafeBeginInvoke(this.UpdateIFPathMode);
         }
 
         private void UpdateIFPathMode()
         {
             IEnumParameter iFPathMode = _dataDictionary.SafeGet<IEnumParameter>(NameStringIFPath.VsaIFPathMode);
-            IFPathMode val = (IFPathMode)iFPathMode.Value;
-            IBooleanParameter iFPathAuto = _dataDictionary.SafeGet<IBooleanParameter>("IFPathModeAuto");
-            // Only the readback is updated; val and iFPathAuto are read but not used.
             this._IFPathSelection_Btn.Readback1 = iFPathMode.FormattedValue;
         }
     }
