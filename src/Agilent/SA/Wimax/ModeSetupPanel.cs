@@ -91,14 +91,14 @@ namespace Agilent.SA.Wimax
     /// </summary>
     internal class RegisterNameOneOfNMenuPanelInfo : Agilent.SA.UI.VSA.Common.RegisterNameOneOfNMenuPanelInfo
     {
-        public RegisterNameOneOfNMenuPanelInfo(Agilent.SA.InstInterfaces.IDataDictionary data, object[] args)
+        public RegisterNameOneOfNMenuPanelInfo(IDataDictionary data, object[] args)
             : base(data, args)
         {
         }
 
         protected override IParameter OneOfNParameter
         {
-            get { return _dataDictionary[Agilent.SA.Measurements.VSA.NameStringMeas.EqualizeReg] as IParameter; }
+            get { return _dataDictionary[NameStringMeas.EqualizeReg] as IParameter; }
         }
     }
 
@@ -211,7 +211,7 @@ namespace Agilent.SA.Wimax
                 _IFPathSelection_Btn.KeyState = SoftKeyStates.Normal;
                 _IFPathSelection_Btn.Name = "_IFPathSelection_Btn";
                 _IFPathSelection_Btn.SelectedBooleanParameter = _dataDictionary.SafeGet<IBooleanParameter>("IFPathModeAuto");
-                _IFPathSelection_Btn.ButtonStyle = (Enum)BranchStyle.AutoOneOfN;
+                _IFPathSelection_Btn.ButtonStyle = BranchStyle.AutoOneOfN;
                 _IFPathSelection_Btn.Visible = true;
                 _IFPathSelection_Btn.Enabled = true;
                 _IFPathSelection_Btn.BranchContext = new SoftPanelActivationInfo(typeof(VsaIFPathPanelInfo));
