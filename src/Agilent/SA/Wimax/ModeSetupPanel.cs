@@ -83,7 +83,7 @@ namespace Agilent.SA.Wimax
         }
     }
 
-    #region Additional one-of-N control panels …
+    #region Additional one-of-N control panels
 
     /// <summary>
     /// Register pick list for the fixed equalizer, bound to the measurement's EqualizeReg
@@ -104,7 +104,7 @@ namespace Agilent.SA.Wimax
 
     #endregion
 
-    #region Panel information classes …
+    #region Panel information classes
 
     internal class VsaIFPathPanelInfo : Agilent.SA.Measurements.IFPathPanelInfo
     {
