@@ -52,7 +52,7 @@ namespace Agilent.SA.Wimax.Tests
         }
         #endregion
 
-        #region jobs
+        #region Application, display and panels
         [Fact]
         public void Initialize_MakesWimaxCurrentWithTheEmptyLicence()
         {
@@ -173,7 +173,7 @@ namespace Agilent.SA.Wimax.Tests
         }
         #endregion
 
-        #region rules
+        #region Guards and edge cases
         [Fact]
         public void LicenceChange_AppliesPlaybackAndLevelButKeepsTraceCount()
         {
